@@ -278,7 +278,7 @@ namespace NationalInstruments.MeasurementStudio.DAQmx.Wizard
                     ReplacementsDictionary[ReplacementParameter.EvalComment] = Resources.EvaluationCommentVisualBasic;
                 }
             }
-            else if (DaqWizardType == DaqWizardType.Item)
+            else if (DaqWizardType == DaqWizardType.AddItem)
             {
                 if (AddItemProjectType == ProjectType.CSharp)
                 {
