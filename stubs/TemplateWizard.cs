@@ -5,6 +5,7 @@ namespace Microsoft.VisualStudio.TemplateWizard
 {
     using System;
     using System.Collections.Generic;
+    using System.Runtime.Serialization;
     using EnvDTE;
 
     /// <summary>
@@ -35,10 +36,16 @@ namespace Microsoft.VisualStudio.TemplateWizard
     /// <summary>
     /// Thrown by a wizard to cancel the template; Visual Studio then drops it.
     /// </summary>
+    [Serializable]
     public class WizardCancelledException : Exception
     {
         public WizardCancelledException()
             : base("The wizard was cancelled.")
+        {
+        }
+
+        protected WizardCancelledException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
     }
@@ -46,10 +53,16 @@ namespace Microsoft.VisualStudio.TemplateWizard
     /// <summary>
     /// Thrown by a wizard to go back to the dialog that started the template.
     /// </summary>
+    [Serializable]
     public class WizardBackoutException : Exception
     {
         public WizardBackoutException()
             : base("The wizard backed out.")
+        {
+        }
+
+        protected WizardBackoutException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
     }

@@ -1,0 +1,8 @@
+namespace $rootnamespace$
+{
+    using System.Windows.Forms;
+
+    public partial class $safeitemname$ : Form
+    {
+    }
+}

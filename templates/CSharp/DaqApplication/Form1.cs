@@ -1,0 +1,13 @@
+$evalcomment$
+namespace $safeprojectname$
+{
+    using System.Windows.Forms;
+
+    public partial class Form1 : Form
+    {
+        public Form1()
+        {
+            Text = "Form1";
+        }
+    }
+}

@@ -1,0 +1,7 @@
+$evalcomment$
+namespace $rootnamespace$
+{
+    public partial class $fileinputname$Component
+    {
+    }
+}

@@ -1,0 +1,5 @@
+$evalcomment$
+Namespace $rootnamespace$
+    Partial Public Class $fileinputname$Component
+    End Class
+End Namespace
