@@ -22,8 +22,6 @@ namespace NationalInstruments.MeasurementStudio.WizardFramework
 
         protected Dictionary<string, string> ReplacementsDictionary { get; private set; }
 
-        protected WizardRunKind RunKind { get; private set; }
-
         /// <summary>
         /// The ProjectType of the template being expanded (CSharp or VisualBasic).
         /// </summary>
@@ -34,7 +32,6 @@ namespace NationalInstruments.MeasurementStudio.WizardFramework
         {
             _automationObject = automationObject;
             ReplacementsDictionary = replacementsDictionary;
-            RunKind = runKind;
             _customParams = customParams;
             RunStarted();
         }

@@ -70,12 +70,10 @@ namespace VisualStudioStandIn
         public int Count => List.Count;
 
         /// <summary>
-        /// The item by its name or its index (from 1).
+        /// The item of that name.
         /// </summary>
         public ProjectItem Item(object index) =>
-            (ProjectItem)(index is string name
-                ? List.FirstOrDefault(item => string.Equals(item.Name, name, StringComparison.OrdinalIgnoreCase)) ?? throw new ArgumentException("No item " + name + ".")
-                : List[Convert.ToInt32(index) - 1]).Proxy;
+            (ProjectItem)(List.FirstOrDefault(item => string.Equals(item.Name, (string)index, StringComparison.OrdinalIgnoreCase)) ?? throw new ArgumentException("No item " + index + ".")).Proxy;
 
         public IEnumerator GetEnumerator() => List.Select(item => item.Proxy).ToList().GetEnumerator();
 
