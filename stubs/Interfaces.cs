@@ -1,5 +1,5 @@
 // Stand-in for the product's Visual Studio service interfaces, which the host hands to the
-// wizards; Visual Studio's stand-in (VisualStudio/ProductServices.cs) implements them.
+// wizards; Visual Studio's stand-in (ProductServices in VisualStudio/Dte.cs) implements them.
 namespace NationalInstruments.MeasurementStudio.Interfaces80
 {
     using System.Windows.Forms;
