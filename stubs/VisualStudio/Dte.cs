@@ -4,7 +4,6 @@ namespace VisualStudioStandIn
 {
     using System;
     using System.Collections.Generic;
-    using System.IO;
     using System.Windows.Forms;
     using EnvDTE;
     using NationalInstruments.MeasurementStudio.Interfaces80;
