@@ -33,11 +33,11 @@ namespace NationalInstruments.MeasurementStudio.DAQmx.Wizard
                 switch (base.ProjectLanguage)
                 {
                     case ProjectLanguage.CSharp:
-                        formFileName = "Form1.cs";
+                        formFileName = CSharpFormFileName;
                         break;
 
                     case ProjectLanguage.VisualBasic:
-                        formFileName = "Form1.vb";
+                        formFileName = VisualBasicFormFileName;
                         break;
                 }
                 return formFileName;
@@ -70,7 +70,7 @@ namespace NationalInstruments.MeasurementStudio.DAQmx.Wizard
         private static void GenerateMxbCode(Project project)
         {
             ParameterCheck.ValidateNotNull<Project>(project, "project");
-            WizardUtility.GenerateMxbCode(project, "DaqTask.mxb");
+            WizardUtility.GenerateMxbCode(project, MxbFileName);
         }
 
         /// <summary>

@@ -84,32 +84,32 @@ namespace NationalInstruments.MeasurementStudio.DAQmx.Wizard
         private static string GetComponentType(Project project, string taskName)
         {
             ParameterCheck.ValidateNotNull<Project>(project, "project");
-            string str = string.Empty;
-            string strB = string.Format(CultureInfo.InvariantCulture, "{0}{1}", new object[] { taskName, "Component" });
-            foreach (string str3 in DesignUtility.GetDerivedClassNamesInProject(project, typeof(DaqComponent)))
+            string componentType = string.Empty;
+            string componentClassName = string.Format(CultureInfo.InvariantCulture, "{0}{1}", taskName, ComponentSuffix);
+            foreach (string derivedClassName in DesignUtility.GetDerivedClassNamesInProject(project, typeof(DaqComponent)))
             {
-                string str4 = str3;
-                int index = str4.LastIndexOf('.');
+                string className = derivedClassName;
+                int index = className.LastIndexOf('.');
                 // Index 0 is skipped too, so a name starting with '.' is compared whole.
                 if (index > 0)
                 {
-                    str4 = str4.Substring(index + 1);
+                    className = className.Substring(index + 1);
                 }
-                if (str4 == strB)
+                if (className == componentClassName)
                 {
-                    str = str3;
+                    componentType = derivedClassName;
                     break;
                 }
             }
-            return str;
+            return componentType;
         }
 
         private MxbCreationInfo GetMxbCreationInfo(string taskName)
         {
             ParameterCheck.ValidateNotEmpty(taskName, "taskName");
             // Checked box copies the task into the project; unchecked only references it.
-            MxbCreator semantics = this.Options.CopyToProjectTask ? MxbCreator.CopyOfMaxTask : MxbCreator.ReferenceToMaxTask;
-            return new MxbCreationInfo(semantics, taskName);
+            MxbCreator creator = this.Options.CopyToProjectTask ? MxbCreator.CopyOfMaxTask : MxbCreator.ReferenceToMaxTask;
+            return new MxbCreationInfo(creator, taskName);
         }
 
         private DaqTemplateTestProjectWizardItem[] GetSelectedItems()
@@ -128,7 +128,7 @@ namespace NationalInstruments.MeasurementStudio.DAQmx.Wizard
         private string GetTestFormName(string taskName)
         {
             ParameterCheck.ValidateNotEmpty(taskName, "taskName");
-            string baseName = string.Format(CultureInfo.InvariantCulture, "{0}{1}", new object[] { taskName, "Form" });
+            string baseName = string.Format(CultureInfo.InvariantCulture, "{0}{1}", taskName, TestFormSuffix);
             return WizardUtility.GetFullFileName(this.ProjectLanguage, baseName);
         }
 
@@ -166,8 +166,8 @@ namespace NationalInstruments.MeasurementStudio.DAQmx.Wizard
             using (DaqTemplateTestProjectWizardForm form = new DaqTemplateTestProjectWizardForm(this.Options))
             {
                 // Any result other than OK cancels the whole wizard.
-                DialogResult ok = this.ShowDialog(form);
-                if (ok != DialogResult.OK)
+                DialogResult result = this.ShowDialog(form);
+                if (result != DialogResult.OK)
                 {
                     WizardUtility.CancelWizard();
                 }
@@ -195,17 +195,17 @@ namespace NationalInstruments.MeasurementStudio.DAQmx.Wizard
         private DialogResult ShowDialog(Form form)
         {
             ParameterCheck.ValidateNotNull<Form>(form, "form");
-            DialogResult cancel = DialogResult.Cancel;
+            DialogResult result = DialogResult.Cancel;
             IMsShell service = base.GetService(typeof(IMsShell)) as IMsShell;
             if (service != null)
             {
-                cancel = form.ShowDialog(service.VisualStudioWindow);
+                result = form.ShowDialog(service.VisualStudioWindow);
             }
             else
             {
-                cancel = form.ShowDialog();
+                result = form.ShowDialog();
             }
-            return cancel;
+            return result;
         }
 
         /// <summary>
@@ -215,17 +215,17 @@ namespace NationalInstruments.MeasurementStudio.DAQmx.Wizard
         {
             get
             {
-                ProjectLanguage unknown = NationalInstruments.MeasurementStudio.DAQmx.Wizard.ProjectLanguage.Unknown;
+                ProjectLanguage projectLanguage = ProjectLanguage.Unknown;
                 string language = base.Language;
                 if (string.Compare(language, "CSharp", true) == 0)
                 {
-                    return NationalInstruments.MeasurementStudio.DAQmx.Wizard.ProjectLanguage.CSharp;
+                    return ProjectLanguage.CSharp;
                 }
                 if (string.Compare(language, "VisualBasic", true) == 0)
                 {
-                    unknown = NationalInstruments.MeasurementStudio.DAQmx.Wizard.ProjectLanguage.VisualBasic;
+                    projectLanguage = ProjectLanguage.VisualBasic;
                 }
-                return unknown;
+                return projectLanguage;
             }
         }
 
