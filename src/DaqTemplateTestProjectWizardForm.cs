@@ -170,8 +170,8 @@ namespace NationalInstruments.MeasurementStudio.DAQmx.Wizard
         {
             // Two-way binding writes the check boxes straight into the options the wizard reads
             // later.
-            this._chkCopyToProjectTask.DataBindings.Add("Checked", this.Options, "CopyToProjectTask");
-            this._chkGenerateComponentUsageCode.DataBindings.Add("Checked", this.Options, "GenerateComponentUsageCode");
+            this._chkCopyToProjectTask.DataBindings.Add(PropertyChecked, this.Options, DaqTemplateTestProjectWizardOptions.PropertyCopyToProjectTask);
+            this._chkGenerateComponentUsageCode.DataBindings.Add(PropertyChecked, this.Options, DaqTemplateTestProjectWizardOptions.PropertyGenerateComponentUsageCode);
             foreach (DaqTemplateTestProjectWizardItem item in this.Options.GetItems())
             {
                 // The items are the same objects as in options, so their Selected flags are seen

@@ -16,17 +16,16 @@ namespace NationalInstruments.MeasurementStudio.DAQmx.Wizard
         {
             ParameterCheck.ValidateNotNull(taskName, "taskName");
             this._taskName = taskName;
-            this._selected = false;
+            this._selected = DefaultSelected;
         }
 
         public static DaqTemplateTestProjectWizardItem[] GetItems()
         {
             List<DaqTemplateTestProjectWizardItem> list = new List<DaqTemplateTestProjectWizardItem>();
             string[] maxTaskNames = DaqUtility.GetMaxTaskNames();
-            foreach (string str in maxTaskNames)
+            foreach (string taskName in maxTaskNames)
             {
-                DaqTemplateTestProjectWizardItem item = new DaqTemplateTestProjectWizardItem(str);
-                list.Add(item);
+                list.Add(new DaqTemplateTestProjectWizardItem(taskName));
             }
             return list.ToArray();
         }

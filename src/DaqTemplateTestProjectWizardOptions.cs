@@ -30,8 +30,8 @@ namespace NationalInstruments.MeasurementStudio.DAQmx.Wizard
             ParameterCheck.ValidateNotNull<DaqTemplateTestProjectWizardItem>(items, "items");
             this._items = items;
             // Defaults: copy the task, no usage forms.
-            this._copyToProjectTask = true;
-            this._generateComponentUsageCode = false;
+            this._copyToProjectTask = DefaultCopyToProjectTask;
+            this._generateComponentUsageCode = DefaultGenerateComponentUsageCode;
         }
 
         public DaqTemplateTestProjectWizardItem[] GetItems() => 
@@ -49,8 +49,7 @@ namespace NationalInstruments.MeasurementStudio.DAQmx.Wizard
         private void OnPropertyChanged(string propertyName)
         {
             ParameterCheck.ValidateNotEmpty(propertyName, "propertyName");
-            PropertyChangedEventArgs e = new PropertyChangedEventArgs(propertyName);
-            this.OnPropertyChanged(e);
+            this.OnPropertyChanged(new PropertyChangedEventArgs(propertyName));
         }
 
         public bool CopyToProjectTask
@@ -63,7 +62,7 @@ namespace NationalInstruments.MeasurementStudio.DAQmx.Wizard
                 if (this._copyToProjectTask != value)
                 {
                     this._copyToProjectTask = value;
-                    this.OnPropertyChanged("CopyToProjectTask");
+                    this.OnPropertyChanged(PropertyCopyToProjectTask);
                 }
             }
         }
@@ -77,7 +76,7 @@ namespace NationalInstruments.MeasurementStudio.DAQmx.Wizard
                 if (this._generateComponentUsageCode != value)
                 {
                     this._generateComponentUsageCode = value;
-                    this.OnPropertyChanged("GenerateComponentUsageCode");
+                    this.OnPropertyChanged(PropertyGenerateComponentUsageCode);
                 }
             }
         }
