@@ -88,8 +88,7 @@ namespace NationalInstruments.MeasurementStudio.DAQmx.Wizard
         {
             get
             {
-                var projectType = ProjectType.Unknown;
-                projectType = GetService<IMsProjectHelper>().ProjectType;
+                var projectType = GetService<IMsProjectHelper>().ProjectType;
                 // Only C# and Visual Basic projects are accepted. Every other project type throws.
                 if (projectType != ProjectType.CSharp && projectType != ProjectType.VisualBasic)
                 {
@@ -317,7 +316,7 @@ namespace NationalInstruments.MeasurementStudio.DAQmx.Wizard
 
             // Components are sorted highest assembly version first, so FirstOrDefault below picks
             // the newest match.
-            var highestNetVersionComponents = dotNetComponents.Where(
+            var highestNet40Components = dotNetComponents.Where(
                 dotNetComponent => dotNetComponent.Assembly.TargetFrameworkVersion.Equals(new Version("4.0"))).OrderByDescending(dotNetComponent => dotNetComponent.Assembly.AssemblyName.Version);
 
             var highestNet45Components = dotNetComponents.Where(
@@ -327,10 +326,10 @@ namespace NationalInstruments.MeasurementStudio.DAQmx.Wizard
             {                
                 // .NET 4.5 builds are preferred. The 4.0 build is used only when no 4.5 component
                 // matches this msl name. Contains is a substring match on MslPath.
-                var assemblyPath = highestNet45Components.Where(dotNETComponent => dotNETComponent.MslPath.Contains(mslFileName)).Select(dotNetComponent => dotNetComponent.Assembly.Path).FirstOrDefault();
+                var assemblyPath = highestNet45Components.Where(dotNetComponent => dotNetComponent.MslPath.Contains(mslFileName)).Select(dotNetComponent => dotNetComponent.Assembly.Path).FirstOrDefault();
                 if (string.IsNullOrEmpty(assemblyPath))
                 {
-                    assemblyPath = highestNetVersionComponents.Where(dotNETComponent => dotNETComponent.MslPath.Contains(mslFileName)).Select(dotNetComponent => dotNetComponent.Assembly.Path).FirstOrDefault();
+                    assemblyPath = highestNet40Components.Where(dotNetComponent => dotNetComponent.MslPath.Contains(mslFileName)).Select(dotNetComponent => dotNetComponent.Assembly.Path).FirstOrDefault();
                 }
 
                 // A library that is not found, or whose file is missing, is skipped without error.
