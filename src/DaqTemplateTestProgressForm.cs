@@ -65,7 +65,7 @@ namespace NationalInstruments.MeasurementStudio.DAQmx.Wizard
             label1.AutoSize = true;
             label1.Location = new Point(12, 9);
             label1.Name = "label1";
-            label1.Size = new Size(0x3e, 13);
+            label1.Size = new Size(62, 13);
             label1.TabIndex = 0;
             label1.Text = "Generating:";
             this._lblCurrentItem.AutoSize = true;
@@ -74,14 +74,14 @@ namespace NationalInstruments.MeasurementStudio.DAQmx.Wizard
             this._lblCurrentItem.Size = new Size(0, 13);
             this._lblCurrentItem.TabIndex = 1;
             this._prgGenerationProgress.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
-            this._prgGenerationProgress.Location = new Point(12, 0x20);
+            this._prgGenerationProgress.Location = new Point(12, 32);
             this._prgGenerationProgress.Name = "_prgGenerationProgress";
-            this._prgGenerationProgress.Size = new Size(370, 0x17);
+            this._prgGenerationProgress.Size = new Size(370, 23);
             this._prgGenerationProgress.Style = ProgressBarStyle.Continuous;
             this._prgGenerationProgress.TabIndex = 2;
             base.AutoScaleDimensions = new SizeF(6f, 13f);
             base.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new Size(0x18a, 0x43);
+            base.ClientSize = new Size(394, 67);
             base.ControlBox = false;
             base.Controls.Add(this._prgGenerationProgress);
             base.Controls.Add(this._lblCurrentItem);
