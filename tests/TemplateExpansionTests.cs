@@ -7,7 +7,7 @@ namespace NationalInstruments.MeasurementStudio.DAQmx.Wizard.Tests
     using Xunit;
 
     [Collection("Wizards")]
-    public class JobTests : WizardTest
+    public class TemplateExpansionTests : WizardTest
     {
         private static ProjectStandIn CreateTestProject(DteStandIn dte, string language, bool copy, bool usageCode)
         {
